@@ -1,0 +1,15 @@
+namespace Mivolin.Integ.Domain.Printing
+{
+	/// <summary>
+	/// This class is used for stating where the printing information
+	/// was to go
+	/// </summary>
+    [CoverageEx]
+	public class TransactionPrinterToVoid : ITransactionPrinter
+	{
+        public void PrintReceipt(Receipt receipt)
+        {
+		    // Does Nothing
+        }
+	}
+}

@@ -1,0 +1,9 @@
+using System.Net;
+
+namespace Mivolin.Integ.Domain.Utilities
+{
+    public interface IHttpRequest
+    {
+        WebResponse GetResponse();
+    }
+}
