@@ -14,7 +14,7 @@ namespace Mivolin.Integ.Domain
             result.ID = AttributeOrNodeValue(doc, "//transaction/@id");
             result.Question = new Question(AttributeOrNodeValue(doc, "//question/@text"),
                                            NodeValues(doc, "//question/option/@value"));
-            result.TerminalMessagesStrings = NodeValues(doc, "//message/@text");
+            result.TerminalMessages = NodeValues(doc, "//message/@text");
             result.Receipts = GetReceipts(doc);
             result.CardType = AttributeOrNodeValue(doc, "//card/type");
             result.AuthorisationCode = AttributeOrNodeValue(doc, "//authorisation-code");

@@ -250,7 +250,7 @@ namespace Mivolin.Integ.Presenters
 		private void DisplayUpdate(Transaction transaction)
 		{
 			if (transaction.HasQuestion)
-				_view.DisplayQuestion(transaction.Question, transaction.Answers);
+				_view.DisplayQuestion(transaction.Question.Text, transaction.Answers);
             else
 				_view.DisplayStatus(transaction.CurrentMessage);
        

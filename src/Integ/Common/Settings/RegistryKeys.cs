@@ -76,5 +76,31 @@ namespace Mivolin.Integ.Common.Settings
             get { return CURRENT_USER_TTA + "Terminal.Key"; }
         }
 
+        public static string LOGGING_FILE_LOCATION
+        {
+            get { return LOCAL_MACHINE_TTA + "Mivolin.Terminal.Adapter.Logging.FileLocation"; }
+        }
+
+        public static string LOGGING_FILE_UPLOAD_URL
+        {
+            get { return LOCAL_MACHINE_TTA + "Mivolin.Terminal.Adapter.Logging.UploadUrl"; }
+        }
+
+        public class FileWatcher
+        {
+            public static string FOLDER_PATH
+            {
+                get { return LOCAL_MACHINE_TTA + "Mivolin.Terminal.Adapter.FileWatcher.FolderPath"; }
+            }
+
+            /// <summary>
+            /// The key of the programs started at log-on.
+            /// </summary>
+            public static string ENABLED
+            {
+                get { return CURRENT_USER + @"Software\Microsoft\Windows\CurrentVersion\Run"; }
+            }
+        }
+
     }
 }

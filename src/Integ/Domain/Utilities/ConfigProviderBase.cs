@@ -37,7 +37,7 @@ namespace Mivolin.Integ.Domain.Utilities
 
         public string IntegrationServerBaseURL
         {
-            get { return GetConfigValue(RegistryKeys.INTEGRATION_SERVER_URL, IntegrationServers.PRODUCTION); }
+            get { return GetConfigValue(RegistryKeys.INTEGRATION_SERVER_URL, RegistryDefaults.INTEGRATION_SERVER_URL); }
             set
             {
                 SetConfigValue(RegistryKeys.INTEGRATION_SERVER_URL, value);
@@ -174,7 +174,7 @@ namespace Mivolin.Integ.Domain.Utilities
             }
             set
             {
-                SetConfigValue(RegistryKeys.FileWatcher.FOLDER_PATH, value);
+                SetConfigValue(RegistryKeys.FileWatcher.FOLDER_PATH, "", value);
             }
         }
         public string InstallDirectory

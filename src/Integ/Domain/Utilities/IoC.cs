@@ -1,6 +1,6 @@
 namespace Mivolin.Integ.Domain.Utilities
 {
-    using System.Collections;
+    using Castle.MicroKernel;
     using Castle.Windsor;
 
     /// <summary>
@@ -39,7 +39,7 @@ namespace Mivolin.Integ.Domain.Utilities
         /// Resolves the specified component.
         /// </summary>
         /// <param name="args">The args.</param>
-        public static T Resolve<T>(IDictionary args)
+        public static T Resolve<T>(Arguments args)
         {
             return Container.Resolve<T>(args);
         }
@@ -50,7 +50,7 @@ namespace Mivolin.Integ.Domain.Utilities
         /// <param name="view">The view.</param>
         public static T ResolvePresenter<T>(object view)
         {
-            Hashtable arguments = new Hashtable();
+            Arguments arguments = new Arguments();
             // The key must match the presenter's constructor parameter name, because Windsor
             // matches these arguments by name.
             arguments.Add("view", view);
@@ -73,9 +73,9 @@ namespace Mivolin.Integ.Domain.Utilities
         /// </summary>
         public static T GetFacility<T>(string facilityName)
         {
-            // The indexer returns object, so this throws InvalidCastException when the keyed
-            // component is not a T.
-            return (T)Container[facilityName];
+            // Windsor throws when no component has this key, or when the keyed component is not
+            // a T.
+            return Container.Resolve<T>(facilityName);
         }
     }
 }

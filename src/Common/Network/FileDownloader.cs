@@ -1,0 +1,14 @@
+using System.Xml;
+
+namespace Mivolin.Common.Network
+{
+    public class FileDownloader : IFileDownloader
+    {
+        public XmlDocument DownloadXMLDocument(string url)
+        {
+            var doc = new XmlDocument();
+            doc.Load(url);
+            return doc;
+        }
+    }
+}

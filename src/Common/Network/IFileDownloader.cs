@@ -1,0 +1,9 @@
+using System.Xml;
+
+namespace Mivolin.Common.Network
+{
+    public interface IFileDownloader
+    {
+        XmlDocument DownloadXMLDocument(string url);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Mivolin.Integ.Domain
+{
+    public enum ErrorSeverity
+    {
+        Warning,
+        Fatal,
+        AskRetry,
+        Retry
+    }
+}

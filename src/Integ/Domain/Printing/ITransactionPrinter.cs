@@ -1,0 +1,7 @@
+namespace Mivolin.Integ.Domain.Printing
+{
+    public interface ITransactionPrinter
+    {
+        void PrintReceipt(Receipt receipt);
+    }
+}

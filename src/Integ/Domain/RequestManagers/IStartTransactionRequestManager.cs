@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace Mivolin.Integ.Domain.RequestManagers
+{
+    public interface IStartTransactionRequestManager
+    {
+        void InitiateRequest(object sender, DoWorkEventArgs e);
+        bool IsPrintingOnTerminalSetInConfig();
+    }
+}

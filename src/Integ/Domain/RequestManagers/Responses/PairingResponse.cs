@@ -1,0 +1,7 @@
+namespace Mivolin.Integ.Domain.RequestManagers.Responses
+{
+    public class PairingResponse : Response
+    {
+        public string Key { get; set; }
+    }
+}

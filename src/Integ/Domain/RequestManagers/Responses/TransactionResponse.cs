@@ -1,0 +1,7 @@
+namespace Mivolin.Integ.Domain.RequestManagers.Responses
+{
+    public class TransactionResponse : Response
+    {
+        public Transaction Transaction { get; set; }
+    }
+}
