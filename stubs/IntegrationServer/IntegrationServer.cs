@@ -1,7 +1,8 @@
 // STAND-IN: the Mivolin integration server is a host that this machine lacks. This small program
 // takes its place for the adapter: an HTTP server on 127.0.0.1 that pairs terminals, answers the
 // terminal call, and runs purchases and refunds as a terminal would, each answer computed from the
-// requests. It also keeps uploaded log files. Run: mono IntegrationServer.exe PORT [UPLOAD_FOLDER]
+// requests. It keeps uploaded log files, and its state, in its folder.
+// Run: mono IntegrationServer.exe PORT [FOLDER]
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -13,26 +14,61 @@ using System.Text;
 using System.Threading;
 using System.Web;
 using System.Xml.Linq;
+using System.Xml.Serialization;
 
 namespace Mivolin.Stubs
 {
     public class IntegrationServer
     {
-        private class TerminalTransaction
+        public class TerminalTransaction
         {
-            public string Type, Account, Status = "IN_PROGRESS", Result, Question, Receipt;
+            public string Id, Type, Account, Status = "IN_PROGRESS", Result, Question, Receipt;
             public long Amount, CashOut;
-            public bool Changed = true;
-            public readonly List<string> Messages = new List<string> { "Present card" };
+            [XmlIgnore] public bool Changed = true;
+            public List<string> Messages = new List<string>();
+        }
+
+        /// <summary>
+        /// What the stand-in keeps in its folder, so that a restart goes on with the same
+        /// terminals and transactions.
+        /// </summary>
+        public class State
+        {
+            public List<string> Keys = new List<string>();
+            public List<TerminalTransaction> Transactions = new List<TerminalTransaction>();
         }
 
         private readonly Dictionary<string, string> _keys = new Dictionary<string, string>();
         private readonly Dictionary<string, TerminalTransaction> _transactions = new Dictionary<string, TerminalTransaction>();
         private readonly string _uploadFolder;
+        private readonly string _stateFile;
 
         public IntegrationServer(string uploadFolder)
         {
             _uploadFolder = uploadFolder;
+            _stateFile = Path.Combine(uploadFolder, "state.xml");
+            Directory.CreateDirectory(uploadFolder);
+            if (!File.Exists(_stateFile)) return;
+            using (var reader = File.OpenText(_stateFile))
+            {
+                var state = (State)new XmlSerializer(typeof(State)).Deserialize(reader);
+                foreach (string key in state.Keys)
+                    _keys[key.Split(' ')[0]] = key.Split(' ')[1];
+                foreach (TerminalTransaction transaction in state.Transactions)
+                    _transactions[transaction.Id] = transaction;
+            }
+        }
+
+        private void Save()
+        {
+            lock (_transactions)
+                lock (_keys)
+                    using (var writer = new StreamWriter(_stateFile))
+                        new XmlSerializer(typeof(State)).Serialize(writer, new State
+                        {
+                            Keys = _keys.Select(key => key.Key + " " + key.Value).ToList(),
+                            Transactions = _transactions.Values.ToList()
+                        });
         }
 
         public static void Main(string[] args)
@@ -73,7 +109,10 @@ namespace Mivolin.Stubs
                 if (path[0] == "logs" && path.Length == 2)
                     answer = Upload(path[1], body);
                 else if (path[0] == "terminals" && path.Length >= 3)
+                {
                     answer = Terminal(path[1] + "/" + path[2], path.Skip(3).ToArray(), context.Request, HttpUtility.ParseQueryString(body), ref status);
+                    Save();
+                }
                 else
                     answer = Refuse(404, "Not found", ref status);
 
@@ -93,7 +132,6 @@ namespace Mivolin.Stubs
 
         private string Upload(string name, string body)
         {
-            Directory.CreateDirectory(_uploadFolder);
             File.WriteAllText(Path.Combine(_uploadFolder, Path.GetFileName(name)), body);
             return string.Empty;
         }
@@ -157,7 +195,7 @@ namespace Mivolin.Stubs
                 return Refuse(400, "Invalid amount", ref status);
 
             lock (_transactions)
-                _transactions[id] = new TerminalTransaction { Type = form["type"], Amount = amount, CashOut = cashOut };
+                _transactions[id] = new TerminalTransaction { Id = id, Type = form["type"], Amount = amount, CashOut = cashOut, Messages = { "Present card" } };
             status = 201;
             return string.Empty;
         }

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Mivolin.Integ.Domain.Tests
 {
+    [Collection("Registry and container")]
     public class IoCTests
     {
         private class PreferencesView : IPreferences_View

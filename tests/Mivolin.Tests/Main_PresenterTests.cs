@@ -82,6 +82,16 @@ namespace Mivolin.Integ.Domain.Tests
         }
 
         [Fact]
+        public void TerminalPrinter_AsksForNoIntegratedReceipt()
+        {
+            var config = StandIn.Config();
+            config.PrinterType = "Terminal";
+            Assert.False(Presenter(config, config).IsIntegratedReceipt(Purchase(100)));
+            config.PrinterType = "Screen";
+            Assert.True(Presenter(config, config).IsIntegratedReceipt(Purchase(100)));
+        }
+
+        [Fact]
         public void RefusedStart_IsReportedAsAServerError()
         {
             var config = StandIn.Config();

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Mivolin.Integ.Domain.Tests
 {
+    [Collection("Registry and container")]
     public class SettingsTests
     {
         [Fact]
