@@ -24,6 +24,8 @@ namespace POS
                 adapter.Purchase(long.Parse(args[1]), args.Length > 2 ? long.Parse(args[2]) : 0);
             else if (args[0] == "refund")
                 adapter.Refund(long.Parse(args[1]));
+            else if (args[0] == "preferences")
+                adapter.ShowPreferences();
         }
     }
 }

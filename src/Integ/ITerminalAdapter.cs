@@ -28,5 +28,6 @@ namespace Mivolin.Integ
         /// </summary>
         void Purchase(long amount, long cashOut);
         void Refund(long amount);
+        void ShowPreferences();
     }
 }

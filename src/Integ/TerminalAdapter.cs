@@ -76,6 +76,12 @@ namespace Mivolin.Integ
             Start(new StartTransactionRequest(StartTransactionRequest.REFUND_TYPE, _config.MerchantID, _config.TerminalID, amount));
         }
 
+        public void ShowPreferences()
+        {
+            using (var preferencesForm = new PreferencesForm())
+                preferencesForm.ShowDialog();
+        }
+
         private void Start(StartTransactionRequest request)
         {
             request.IsListeningForReceiptEvents = ReceiptReturned != null;

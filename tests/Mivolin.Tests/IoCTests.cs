@@ -9,21 +9,6 @@ namespace Mivolin.Integ.Domain.Tests
     [Collection("Registry and container")]
     public class IoCTests
     {
-        private class PreferencesView : IPreferences_View
-        {
-            public string DefaultMerchantID { get; set; }
-            public string DefaultTerminalID { get; set; }
-            public string PosName { get; set; }
-            public string PrinterType { get; set; }
-            public string KeyStatus { get; set; }
-            public bool VerifyButtonEnabled { get; set; }
-            public void SetDefaultPosName() { PosName = "till"; }
-            public void ShowMessage(string message) { }
-            public void StartPairing() { }
-            public void VerifyPairing() { }
-            public void HideCancelUpload() { }
-        }
-
         [Fact]
         public void ResolvePresenter_HandsTheViewByNameAndGetFacilityFindsByKey()
         {

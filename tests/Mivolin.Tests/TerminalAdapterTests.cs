@@ -11,14 +11,14 @@ namespace Mivolin.Integ.Domain.Tests
     /// pointed at the stand-in, and puts the settings back afterwards.
     /// </summary>
     [Collection("Registry and container")]
-    public class TerminalAdapterTests : IDisposable
+    public abstract class RegistrySettings : IDisposable
     {
-        private readonly RegistryConfigurationProvider _config = new RegistryConfigurationProvider();
+        protected readonly RegistryConfigurationProvider _config = new RegistryConfigurationProvider();
         private readonly string[] _saved;
 
-        public TerminalAdapterTests()
+        protected RegistrySettings()
         {
-            _saved = new[] { _config.IntegrationServerBaseURL, _config.DefaultMerchantID, _config.DefaultTerminalID, _config.PrinterType };
+            _saved = new[] { _config.IntegrationServerBaseURL, _config.DefaultMerchantID, _config.DefaultTerminalID, _config.PrinterType, _config.TerminalKey, _config.PosName, _config.LogFileUploadUrl };
             _config.IntegrationServerBaseURL = StandIn.Url;
             _config.DefaultMerchantID = "300";
             _config.DefaultTerminalID = "400";
@@ -30,8 +30,14 @@ namespace Mivolin.Integ.Domain.Tests
             _config.DefaultMerchantID = _saved[1];
             _config.DefaultTerminalID = _saved[2];
             _config.PrinterType = _saved[3];
+            _config.TerminalKey = _saved[4];
+            _config.PosName = _saved[5];
+            _config.LogFileUploadUrl = _saved[6];
         }
+    }
 
+    public class TerminalAdapterTests : RegistrySettings
+    {
         [Fact]
         public void Refund_RunsInTheWindowAndHandsReceiptResultAndLogToThePosAndTheComPrinter()
         {
