@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Text.RegularExpressions;
 using Mivolin.Integ.Domain.RequestManagers;
 using Mivolin.Integ.Domain.RequestManagers.Requests;
@@ -114,6 +115,25 @@ namespace Mivolin.Integ.Domain.Tests
             updateConfig.IntegrationServerBaseURL = StandIn.Url;
             presenter.TryUpdateAgain();
             _view.WaitFor("question: Select account");
+        }
+
+        [Fact]
+        public void WorkerExceptions_AreReportedAndCancelAndAnswerGoOn()
+        {
+            var config = StandIn.Config();
+            Main_Presenter presenter = Presenter(config, config);
+            var failed = new RunWorkerCompletedEventArgs(null, new Exception("boom"), false);
+
+            presenter.StartTransactionCompleted(null, failed);
+            Assert.EndsWith("(boom)", _view.WaitFor("error"));
+            presenter.UpdateComplete(null, failed);
+            Assert.EndsWith("(boom)", _view.WaitFor("error"));
+            presenter.CancelCompleted(null, failed);
+            _view.WaitFor("hooked");
+            presenter.SendInputCompleted(null, failed);
+
+            Assert.Equal(string.Join(Environment.NewLine, "Could not cancel the request - boom",
+                "Error: Sending answer failed, received error \"boom\""), presenter.Transaction.PreviousMessages());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -141,6 +142,20 @@ namespace Mivolin.Integ.Domain.Tests
             Assert.NotEmpty(_config.TerminalKey);
             Assert.True(Find(form, "_btnVerify").Enabled);
             form.Close();
+        }
+
+        [Fact]
+        public void WorkerExceptions_AreShownAsPairingAndVerifyErrors()
+        {
+            var form = new PairingForm(false);
+            var presenter = new Pairing_Presenter(form, null, null, _config);
+            var failed = new RunWorkerCompletedEventArgs(null, new Exception("unreachable"), false);
+
+            presenter.PairingComplete(null, failed);
+            Assert.Equal("Pairing failed: unreachable", Find(form, "_lblMessage").Text);
+            presenter.VerificationComplete(null, failed);
+            Assert.Equal("Verification failed: unreachable", Find(form, "_lblMessage").Text);
+            form.Dispose();
         }
 
         [Fact]

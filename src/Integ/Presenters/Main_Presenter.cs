@@ -113,7 +113,7 @@ namespace Mivolin.Integ.Presenters
 		/// </summary>
 		public void StartTransactionCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			if( e.Result == null ) return;
+			if( e.Error == null && e.Result == null ) return;
 
 			if( e.Error != null )
 			{
@@ -202,7 +202,7 @@ namespace Mivolin.Integ.Presenters
         /// </summary>
 		public void UpdateComplete(object sender, RunWorkerCompletedEventArgs e)
 		{
-            if (_updatesStopped || e.Cancelled || e.Result == null)
+            if (_updatesStopped || e.Cancelled || (e.Error == null && e.Result == null))
                 return;
 			
 			if(e.Error != null)
@@ -376,6 +376,12 @@ namespace Mivolin.Integ.Presenters
 		/// </summary>
 		public void CancelCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                CancelReceievedServerError(e.Error.Message);
+                return;
+            }
+
 		    if(e.Result == null) return;
 
             Response responseReceieved = (Response)e.Result;
@@ -428,6 +434,12 @@ namespace Mivolin.Integ.Presenters
         /// </summary>
 		public void SendInputCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+            if (e.Error != null)
+            {
+                SendInputReceievedServerError(e.Error.Message);
+                return;
+            }
+
             if (e.Result == null)
                 return;
 

@@ -54,9 +54,13 @@ namespace Mivolin.Integ.Presenters
         /// </summary>
         public void PairingComplete(object sender, RunWorkerCompletedEventArgs e)
         {
-            // A null result also covers an exception in DoWork, since reading e.Result then
-            // throws. In every return on this path, the timer keeps running and the pairing screen
-            // stays open.
+            if (e.Error != null)
+            {
+                PairingReceievedServerError(e.Error.Message);
+                return;
+            }
+
+            // On a null result the timer keeps running and the pairing screen stays open.
             if (e.Result == null) return;
 
             //Handle server errors
@@ -116,6 +120,12 @@ namespace Mivolin.Integ.Presenters
 
         public void VerificationComplete(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                VerificationReceievedServerError(e.Error.Message);
+                return;
+            }
+
             // As with pairing, a null result leaves the verify screen showing with no message.
             if (e.Result == null) return;
 
