@@ -40,7 +40,7 @@ namespace Mivolin.Common.XML
             XmlDocument xmlDoc = _fileDownloader.DownloadXMLDocument(xmlFileToDownlaod);
             XmlNode node = xmlDoc.SelectSingleNode(xpath);
 
-            return node.Value;
+            return node == null ? null : node.Value;
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Mivolin.Integ.Domain.Printing
 		    timer1.Interval = 10000;
             timer1.Tick += (e, x) => this.Close();
 		    timer1.Enabled = true;
+            this.FormClosed += (e, x) => timer1.Dispose();
 		}
 
 		private void InitializeComponent()

@@ -13,8 +13,8 @@ namespace Mivolin.Integ.Domain.Printing
         {
             Thread thread = new Thread( ShowReceiptScreen );
 
-            thread.Start(receipt);
             _receiptCount++;
+            thread.Start(receipt);
         }
 
         private void ShowReceiptScreen(object receipt)

@@ -5,12 +5,19 @@ namespace Mivolin.Integ.Domain.Utilities
 	
 	public class HttpRequest : WebRequest, IHttpRequest
 	{				
+		readonly WebRequest _request;
+
+		public HttpRequest(string requestUriString)
+		{
+			_request = Create(requestUriString);
+		}
+
 		protected HttpRequest(SerializationInfo serializationInfo, StreamingContext streamingContext) : base( serializationInfo, streamingContext)
 		{}
 
         public override WebResponse GetResponse()
 		{
-            return base.GetResponse();
+            return _request.GetResponse();
 		}        
     }
 }
