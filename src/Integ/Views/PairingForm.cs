@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
 using Mivolin.Integ.Domain.Utilities;
@@ -9,7 +10,7 @@ namespace Mivolin.Integ.Views
     /// <summary>
     /// The pairing window: pairs with the terminal, or verifies the pairing, as it is opened for.
     /// </summary>
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public class PairingForm : Form, IPairing_View
     {
         private readonly Pairing_Presenter _presenter;

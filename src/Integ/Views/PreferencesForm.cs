@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.IO;
 using System.Net;
@@ -13,7 +14,7 @@ namespace Mivolin.Integ.Views
     /// The preferences window: merchant and terminal IDs, POS name, printer type, the log upload,
     /// and a tab for pairing with the terminal.
     /// </summary>
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public class PreferencesForm : Form, IPreferences_View
     {
         private readonly Preferences_Presenter _presenter;

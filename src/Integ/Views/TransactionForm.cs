@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
 using Mivolin.Integ.Domain;
@@ -13,7 +14,7 @@ namespace Mivolin.Integ.Views
     /// The transaction window: status, the question's answers, the message history, cancel, and
     /// the retry question. It hands receipts, the result and errors to the adapter.
     /// </summary>
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public class TransactionForm : Form, IMain_View
     {
         private readonly TerminalAdapter _adapter;

@@ -1,9 +1,10 @@
+using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace Mivolin.Integ.Domain.Printing
 {
-	[CoverageEx]
+	[ExcludeFromCodeCoverage]
 	public class ReceiptPrinterToScreen : Form
 	{
         private Label _lblCountDown;

@@ -1,3 +1,4 @@
+using System.Diagnostics.CodeAnalysis;
 using System.Drawing.Printing;
 
 namespace Mivolin.Integ.Domain.Printing
@@ -5,7 +6,7 @@ namespace Mivolin.Integ.Domain.Printing
     /// <summary>
     /// A specialized Print Document to be used to print Transactions.
     /// </summary>
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
 	public class TransactionPrintDocument : PrintDocument
 	{
         private Receipt _receipt;

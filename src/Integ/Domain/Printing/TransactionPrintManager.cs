@@ -1,3 +1,5 @@
+using System.Diagnostics.CodeAnalysis;
+
 namespace Mivolin.Integ.Domain.Printing
 {
     /// <summary>
@@ -12,7 +14,7 @@ namespace Mivolin.Integ.Domain.Printing
     /// changes it will print the newest receipt and then change
     /// the transaction stored.  
     /// </summary>
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public class TransactionPrintManager : ITransactionPrintManager
     {        
         private ITransactionPrinter _transactionPrinter;

@@ -1,10 +1,11 @@
 using System;
+using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using System.Threading;
 
 namespace Mivolin.Integ.Domain.Printing
 {
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public class TransactionPrinterToScreen : ITransactionPrinter
 	{        
         int _receiptCount = 0;

@@ -1,6 +1,7 @@
 namespace Mivolin.Integ.Domain.Utilities
 {
     using System;
+    using System.Diagnostics.CodeAnalysis;
     using System.Collections.Generic;
     using System.IO;
     using System.Xml;
@@ -8,7 +9,7 @@ namespace Mivolin.Integ.Domain.Utilities
     using Common.Settings;
     using Common.Utility.CompactFramework.Hacks;
 
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public abstract class ConfigProviderBase : IMivolinConfigurationProvider
     {
         private const string CONFIG_FILE = @"Mivolin\config.xml";

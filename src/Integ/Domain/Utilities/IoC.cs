@@ -1,12 +1,13 @@
 namespace Mivolin.Integ.Domain.Utilities
 {
+    using System.Diagnostics.CodeAnalysis;
     using Castle.MicroKernel;
     using Castle.Windsor;
 
     /// <summary>
     /// public class IoC
     /// </summary>
-    [CoverageEx]
+    [ExcludeFromCodeCoverage]
     public class IoC
     {        
         /// <summary>
