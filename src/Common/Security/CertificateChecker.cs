@@ -6,7 +6,7 @@ namespace Mivolin.Common.Security
 {
     public static class CertificateChecker
     {
-        public static bool ValidateCertificate(object sender, X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        public static bool ValidateCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             if (AnyPolicyErrors(sslPolicyErrors))
                 return false;

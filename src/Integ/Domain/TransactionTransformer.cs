@@ -58,11 +58,9 @@ namespace Mivolin.Integ.Domain
 
         public static string AttributeOrNodeValue(XmlDocument doc, string xpath)
         {
-            var result = string.Empty;
             XmlNode node = doc.SelectSingleNode(xpath);
-            if (node == null) return result;
-            result = node.InnerText;
-            return result;
+            if (node == null) return string.Empty;
+            return node.InnerText;
         }
 
         public static int AttributeOrNodeValueAsInteger(XmlDocument doc, string xpath)
@@ -83,11 +81,9 @@ namespace Mivolin.Integ.Domain
 
         public static string GetInnerXML(XmlDocument doc, string xpath)
         {
-            var result = string.Empty;
             XmlNode node = doc.SelectSingleNode(xpath);
-            if (node == null) return result;
-            result = node.InnerXml;
-            return result;
+            if (node == null) return string.Empty;
+            return node.InnerXml;
         }
     }
 }

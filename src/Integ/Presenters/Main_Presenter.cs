@@ -448,7 +448,7 @@ namespace Mivolin.Integ.Presenters
 				SendInputReceievedServerError(responseReceieved.Error.StatusCode);
 			else
 			{
-				Transaction.AddCustomMessage( string.Format("Answered accepted" ) );
+				Transaction.AddCustomMessage("Answered accepted");
 				StartUpdates();
 			}
 		}
@@ -469,7 +469,7 @@ namespace Mivolin.Integ.Presenters
 			float adjustedAmount = amount;
 			adjustedAmount = adjustedAmount/100;
 
-			return Math.Round((double)adjustedAmount,2);
+			return Math.Round(adjustedAmount,2);
 		}
 
 	    private void CheckForNewReceipt(Transaction transaction)

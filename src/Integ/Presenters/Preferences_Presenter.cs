@@ -25,8 +25,8 @@ namespace Mivolin.Integ.Presenters
         }
 
         /// <value><c>ILogger</c> used to log events.</value>
-        protected ILogger _logger = Castle.Core.Logging.NullLogger.Instance;
-        public Castle.Core.Logging.ILogger Logger
+        protected ILogger _logger = NullLogger.Instance;
+        public ILogger Logger
         {
             get { return _logger; }
             set { _logger = value; }

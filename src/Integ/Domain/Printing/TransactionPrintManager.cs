@@ -27,7 +27,7 @@ namespace Mivolin.Integ.Domain.Printing
 
         public void PrintReceiptIfNeccessary(Transaction transaction)
         {            
-            if( transaction.NewestReceipt != null && (object)transaction.NewestReceipt != (object)_lastPrintedReceipt)
+            if( transaction.NewestReceipt != null && transaction.NewestReceipt != _lastPrintedReceipt)
             {
                 _transactionPrinter.PrintReceipt(transaction.NewestReceipt);
             }
