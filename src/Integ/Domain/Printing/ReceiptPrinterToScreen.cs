@@ -9,35 +9,35 @@ namespace Mivolin.Integ.Domain.Printing
 	{
         private Label _lblCountDown;
         private TextBox _txtReceipt;
-        private Label label2;
+        private Label _lblReceipt;
 
 		public ReceiptPrinterToScreen( string receipt )
 		{
 		    InitializeComponent();
             _txtReceipt.Text = receipt;
 
-		    Timer timer1 = new Timer();
-		    timer1.Interval = 10000;
-            timer1.Tick += (e, x) => this.Close();
-		    timer1.Enabled = true;
-            this.FormClosed += (e, x) => timer1.Dispose();
+		    Timer timer = new Timer();
+		    timer.Interval = 10000;
+            timer.Tick += (s, e) => this.Close();
+		    timer.Enabled = true;
+            this.FormClosed += (s, e) => timer.Dispose();
 		}
 
 		private void InitializeComponent()
 		{
-		    this.label2 = new System.Windows.Forms.Label();
+		    this._lblReceipt = new System.Windows.Forms.Label();
 		    this._txtReceipt = new System.Windows.Forms.TextBox();
 		    this._lblCountDown = new System.Windows.Forms.Label();
 		    this.SuspendLayout();
 		    // 
-		    // label2
+		    // _lblReceipt
 		    // 
-		    this.label2.AutoSize = true;
-		    this.label2.Location = new System.Drawing.Point(12, 15);
-		    this.label2.Name = "label2";
-		    this.label2.Size = new System.Drawing.Size(47, 13);
-		    this.label2.TabIndex = 9;
-		    this.label2.Text = "Receipt:";
+		    this._lblReceipt.AutoSize = true;
+		    this._lblReceipt.Location = new System.Drawing.Point(12, 15);
+		    this._lblReceipt.Name = "_lblReceipt";
+		    this._lblReceipt.Size = new System.Drawing.Size(47, 13);
+		    this._lblReceipt.TabIndex = 9;
+		    this._lblReceipt.Text = "Receipt:";
 		    // 
 		    // _txtReceipt
 		    // 
@@ -64,7 +64,7 @@ namespace Mivolin.Integ.Domain.Printing
 		    this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
 		    this.ClientSize = new System.Drawing.Size(243, 347);
 		    this.Controls.Add(this._lblCountDown);
-		    this.Controls.Add(this.label2);
+		    this.Controls.Add(this._lblReceipt);
 		    this.Controls.Add(this._txtReceipt);
 		    this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 		    this.MaximizeBox = false;
