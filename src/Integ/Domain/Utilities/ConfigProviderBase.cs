@@ -1,8 +1,8 @@
 namespace Mivolin.Integ.Domain.Utilities
 {
     using System;
-    using System.Diagnostics.CodeAnalysis;
     using System.Collections.Generic;
+    using System.Diagnostics.CodeAnalysis;
     using System.IO;
     using System.Xml;
     using Common.IO;
